@@ -1,0 +1,43 @@
+namespace gardavo
+{
+	using System;
+	using System.ComponentModel;
+	using System.Web;
+	using System.Web.SessionState;
+	using System.Web.UI;
+	using System.Web.UI.WebControls;
+	using System.Web.UI.HtmlControls;
+
+	/// <summary>
+	/// A page whose only behaviour is the designer wiring, since Page_Load is empty.
+	/// </summary>
+	public class WebForm1 : System.Web.UI.Page
+	{
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// Put user code to initialize the page here
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			// The handlers are wired during Init, so Page_Load is attached before the page raises
+			// Load.
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}
