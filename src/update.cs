@@ -11,9 +11,9 @@ namespace gardavo
 	{
 		protected enum aaa {a,b,c}
 		/// <summary>
-		/// This page reads the "dsn" key, while the list pages read "SqlConn".
+		/// Reads the "SqlConn" key, as the other pages do.
 		/// </summary>
-		protected SqlConnection Con=new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["dsn"]);
+		protected SqlConnection Con=new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["SqlConn"]);
 		protected System.Web.UI.WebControls.Button Button1;
 		protected SqlCommand cmd;
 		protected SqlDataReader dr;
