@@ -87,14 +87,14 @@ namespace Tests
 			return Send(new HttpRequestMessage(HttpMethod.Post,Url){Content=new FormUrlEncodedContent(form)});
 		}
 
-		// Clicks the postback link with this text, the first one after the text 'after' if given.
-		public string Click(string text,string after="")
+		// Clicks the postback link with this text, the first one after the text 'after', with the given fields.
+		public string Click(string text,string after="",params string[] fields)
 		{
 			int from=Page.IndexOf(after);
 			Assert.True(from>=0,after+" is not on the page");
 			Match m=new Regex("__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\"[^>]*>"+Regex.Escape(text)+"</a>").Match(Page,from);
 			Assert.True(m.Success,"no link "+text);
-			return Post("__EVENTTARGET="+m.Groups[1].Value);
+			return Post(fields.Append("__EVENTTARGET="+m.Groups[1].Value).ToArray());
 		}
 
 		string Send(HttpRequestMessage request)
