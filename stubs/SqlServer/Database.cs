@@ -90,22 +90,17 @@ namespace SqlServer
 			int n=reader.FieldCount;
 			result.Names=new string[n];
 			result.Kinds=new char[n];
-			bool first=true;
-			while(true)
+			// The declared types are read on the first row, where SQLite also knows the types of expressions.
+			bool more=reader.Read();
+			for(int i=0;i<n;i++)
 			{
-				bool more=reader.Read();
-				if(first)
-				{
-					for(int i=0;i<n;i++)
-					{
-						result.Names[i]=reader.GetName(i);
-						string decl;
-						try { decl=reader.GetDataTypeName(i).ToLowerInvariant(); } catch { decl="text"; }
-						result.Kinds[i]=Kind(decl);
-					}
-					first=false;
-				}
-				if(!more) break;
+				result.Names[i]=reader.GetName(i);
+				string decl;
+				try { decl=reader.GetDataTypeName(i).ToLowerInvariant(); } catch { decl="text"; }
+				result.Kinds[i]=Kind(decl);
+			}
+			for(;more;more=reader.Read())
+			{
 				var row=new object[n];
 				for(int i=0;i<n;i++) row[i]=Value(reader.IsDBNull(i)?null:reader.GetValue(i),result.Kinds[i]);
 				result.Rows.Add(row);
