@@ -95,14 +95,15 @@ namespace Tests
 		public void DownloadFromShowPageSendsTheBrowserToTheAddressAndCountsIt()
 		{
 			var b=new Browser();
-			int before=Number(b.Get("down.aspx?sortid=1"),"下载次数:(\\d+)' href='show.aspx\\?id=1'");
+			int Downloads() => Number(b.Get("down.aspx?sortid=1"),"下载次数:(\\d+)' href='show.aspx\\?id=1'");
+			int before=Downloads();
 			string page=b.Get("down1.aspx?id=1",Browser.Root+"show.aspx?id=1");
 			Assert.Contains("window.location.href='http://downloads.invalid/player1.zip';",page);
-			Assert.Equal(before+1,Number(b.Get("down.aspx?sortid=1"),"下载次数:(\\d+)' href='show.aspx\\?id=1'"));
+			Assert.Equal(before+1,Downloads());
 			Assert.StartsWith("<script>alert(\"对不起,您无权限下载\")",b.Get("down1.aspx?id=1"));
 			Assert.StartsWith("<script>alert(\"对不起,您无权限下载\")",b.Get("down1.aspx?id=1",Browser.Root+"index.aspx"));
 			Assert.StartsWith("<script>alert(\"此下载地址不存在\")",b.Get("down1.aspx?id=99",Browser.Root+"show.aspx?id=1"));
-			Assert.Equal(before+1,Number(b.Get("down.aspx?sortid=1"),"下载次数:(\\d+)' href='show.aspx\\?id=1'"));
+			Assert.Equal(before+1,Downloads());
 		}
 
 		[Fact]
