@@ -92,8 +92,9 @@ namespace Tests
 			b.Click("更新",box,box+"="+name+"改");
 			Assert.Contains("<td>"+name+"改</td>",b.Page);
 			Assert.DoesNotContain("<td>"+name+"新</td>",b.Page);
-			b.Click("删除","<td>"+name+"改</td>");
+			b.Click("删除","<td>"+name+"改</td>","typename=");
 			Assert.DoesNotContain(name+"改",b.Page);
+			Assert.DoesNotContain("分类名称不能为空",b.Page);
 			Assert.Contains("<td>编辑器</td>",b.Page);
 		}
 
@@ -156,7 +157,8 @@ namespace Tests
 			b.Click("[2]");
 			Assert.Contains("<td>127.0.0.77</td>",b.Page);
 			Assert.DoesNotContain("<td>192.0.2.1</td>",b.Page);
-			b.Click("删除","<td>127.0.0.77</td>");
+			b.Click("删除","<td>127.0.0.77</td>","ipaddress=");
+			Assert.DoesNotContain("IP地址不能为空",b.Page);
 			Assert.Contains("管理员登陆",new Browser("127.0.0.77").Get("down_admin/default.aspx"));
 		}
 

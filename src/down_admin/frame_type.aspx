@@ -17,11 +17,11 @@
 </asp:DataGrid>
 <p>添加分类:
 	<asp:TextBox id="typename" runat="server"></asp:TextBox>
-	<asp:RequiredFieldValidator id="checkname" runat="server" ControlToValidate="typename" ErrorMessage="分类名称不能为空" Display="None"></asp:RequiredFieldValidator>
-	<asp:CustomValidator id="Cv_id" runat="server" ControlToValidate="typename" ErrorMessage="此分类已存在" Display="None"></asp:CustomValidator>
-	<asp:Button id="add_type" runat="server" Text="添加"></asp:Button>
+	<asp:RequiredFieldValidator id="checkname" runat="server" ValidationGroup="add" ControlToValidate="typename" ErrorMessage="分类名称不能为空" Display="None"></asp:RequiredFieldValidator>
+	<asp:CustomValidator id="Cv_id" runat="server" ValidationGroup="add" ControlToValidate="typename" ErrorMessage="此分类已存在" Display="None"></asp:CustomValidator>
+	<asp:Button id="add_type" runat="server" ValidationGroup="add" Text="添加"></asp:Button>
 </p>
-<asp:ValidationSummary id="show_error" runat="server"></asp:ValidationSummary>
+<asp:ValidationSummary id="show_error" runat="server" ValidationGroup="add"></asp:ValidationSummary>
 </form>
 </body>
 </html>

@@ -15,12 +15,12 @@
 </asp:DataGrid>
 <p>锁定IP:
 	<asp:TextBox id="ipaddress" runat="server"></asp:TextBox>
-	<asp:RequiredFieldValidator id="checkname" runat="server" ControlToValidate="ipaddress" ErrorMessage="IP地址不能为空" Display="None"></asp:RequiredFieldValidator>
-	<asp:RegularExpressionValidator id="RegularExpressionValidator1" runat="server" ControlToValidate="ipaddress" ErrorMessage="IP地址格式不正确" Display="None" ValidationExpression="((25[0-5]|2[0-4]\d|1\d\d|[1-9]?\d)\.){3}(25[0-5]|2[0-4]\d|1\d\d|[1-9]?\d)"></asp:RegularExpressionValidator>
-	<asp:CustomValidator id="Cv_id" runat="server" ControlToValidate="ipaddress" ErrorMessage="该IP已被锁定" Display="None"></asp:CustomValidator>
-	<asp:Button id="add_ip" runat="server" Text="添加"></asp:Button>
+	<asp:RequiredFieldValidator id="checkname" runat="server" ValidationGroup="add" ControlToValidate="ipaddress" ErrorMessage="IP地址不能为空" Display="None"></asp:RequiredFieldValidator>
+	<asp:RegularExpressionValidator id="RegularExpressionValidator1" runat="server" ValidationGroup="add" ControlToValidate="ipaddress" ErrorMessage="IP地址格式不正确" Display="None" ValidationExpression="((25[0-5]|2[0-4]\d|1\d\d|[1-9]?\d)\.){3}(25[0-5]|2[0-4]\d|1\d\d|[1-9]?\d)"></asp:RegularExpressionValidator>
+	<asp:CustomValidator id="Cv_id" runat="server" ValidationGroup="add" ControlToValidate="ipaddress" ErrorMessage="该IP已被锁定" Display="None"></asp:CustomValidator>
+	<asp:Button id="add_ip" runat="server" ValidationGroup="add" Text="添加"></asp:Button>
 </p>
-<asp:ValidationSummary id="show_error" runat="server"></asp:ValidationSummary>
+<asp:ValidationSummary id="show_error" runat="server" ValidationGroup="add"></asp:ValidationSummary>
 </form>
 </body>
 </html>
