@@ -159,6 +159,7 @@ namespace Tests
 			Assert.DoesNotContain("<td>192.0.2.1</td>",b.Page);
 			b.Click("删除","<td>127.0.0.77</td>","ipaddress=");
 			Assert.DoesNotContain("IP地址不能为空",b.Page);
+			Assert.Contains("第1页",b.Page);
 			Assert.Contains("管理员登陆",new Browser("127.0.0.77").Get("down_admin/default.aspx"));
 		}
 

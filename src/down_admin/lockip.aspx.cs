@@ -81,6 +81,7 @@ namespace gardavo.down_admin
 			Con.Open();
 			cmd.ExecuteNonQuery();
 			Con.Close();
+			allip.CurrentPageIndex = 0;
 			allipbind();
 		}
 
@@ -124,6 +125,7 @@ namespace gardavo.down_admin
 				Con.Open();
 				cmd.ExecuteNonQuery();
 				Con.Close();
+				allip.CurrentPageIndex = 0;
 				allipbind();
 			}
 		}
