@@ -56,14 +56,16 @@ namespace Tests
 		public void AdminPagesRefuseVisitorsNotLoggedInAndLockedIps(string path)
 		{
 			Assert.StartsWith("<script>alert(\"请先登陆\");window.location.href='default.aspx';</script>",new Browser().Get(path));
-			Assert.StartsWith("<script>alert(\"对不起,你的IP已被锁定\")",new Browser("127.0.0.66").Get(path));
+			Assert.Equal("<script>alert(\"对不起,你的IP已被锁定\");window.location.href='../error.htm';</script>",new Browser("127.0.0.66").Get(path));
 		}
 
 		[Fact]
-		public void RecommendPagesRefuseVisitorsNotLoggedIn()
+		public void RecommendPagesRefuseVisitorsNotLoggedInAndLockedIps()
 		{
 			Assert.StartsWith("<script>alert(\"请先登陆\");window.close();</script>",new Browser().Get("down_admin/cmdsoft.aspx?id=1"));
 			Assert.StartsWith("<script>alert(\"请先登陆\");window.close();</script>",new Browser().Get("down_admin/commend.aspx?id=1"));
+			Assert.Equal("<script>alert(\"对不起,你的IP已被锁定\");window.close();</script>",new Browser("127.0.0.66").Get("down_admin/cmdsoft.aspx?id=1"));
+			Assert.Equal("<script>alert(\"对不起,你的IP已被锁定\");window.close();</script>",new Browser("127.0.0.66").Get("down_admin/commend.aspx?id=1"));
 		}
 
 		[Fact]
@@ -153,7 +155,7 @@ namespace Tests
 			Assert.Contains("IP地址格式不正确",b.Post("ipaddress=300.1.2.3","add_ip=添加"));
 			Assert.Contains("该IP已被锁定",b.Post("ipaddress=127.0.0.66","add_ip=添加"));
 			b.Post("ipaddress=127.0.0.77","add_ip=添加");
-			Assert.StartsWith("<script>alert(\"对不起,你的IP已被锁定\")",new Browser("127.0.0.77").Get("down_admin/default.aspx"));
+			Assert.Equal("<script>alert(\"对不起,你的IP已被锁定\");window.location.href='../error.htm';</script>",new Browser("127.0.0.77").Get("down_admin/default.aspx"));
 			b.Click("[2]");
 			Assert.Contains("<td>127.0.0.77</td>",b.Page);
 			Assert.DoesNotContain("<td>192.0.2.1</td>",b.Page);

@@ -34,7 +34,7 @@ namespace gardavo.down_admin
 			if (idcheck.check_ip( idcheck.getip()))//以下的判断方式为必须的
 			{
 				Response.Write("<script>alert(\"对不起,你的IP已被锁定\");window.location.href='../error.htm';</script>");
-				
+				Response.End();
 			}
 			else if (!idcheck.checkadmin(Session["username"],Session["ispass"]))
 			{

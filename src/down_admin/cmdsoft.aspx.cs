@@ -25,7 +25,7 @@ namespace gardavo.down_admin
 			if (ubbid.check_ip( ubbid.getip()))//以下的判断方式为必须的
 			{
 				Response.Write("<script>alert(\"对不起,你的IP已被锁定\");window.close();</script>");
-				
+				Response.End();
 			}
 			else if (!ubbid.checkadmin(Session["username"],Session["ispass"]))
 			{

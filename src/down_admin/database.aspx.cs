@@ -31,7 +31,7 @@ namespace gardavo.down_admin
 			if (ubbid.check_ip( ubbid.getip()))//以下的判断方式为必须的
 			{
 				Response.Write("<script>alert(\"对不起,你的IP已被锁定\");window.location.href='../error.htm';</script>");
-				
+				Response.End();
 			}
 			else if (!ubbid.checkadmin(Session["username"],Session["ispass"]))
 			{

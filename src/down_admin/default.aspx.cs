@@ -35,7 +35,7 @@ namespace gardavo.down_admin
 			if (isadmin.check_ip( isadmin.getip()))//以下的判断方式为必须的,会根据不同IP来锁定管理系统
 			{
 				Response.Write("<script>alert(\"对不起,你的IP已被锁定\");window.location.href='../error.htm';</script>");
-				
+				Response.End();
 			}
 			else if(isadmin.checkadmin(Session["username"],Session["ispass"]))
 				//判断是否已经存在用户名和密码变量
