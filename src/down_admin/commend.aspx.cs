@@ -56,6 +56,7 @@ namespace gardavo.down_admin
 						RadioButtonList1.Items[1].Selected=true;
 
 				}
+				Con.Close();
 			}
 		}
 
