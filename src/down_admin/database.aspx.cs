@@ -98,6 +98,7 @@ namespace gardavo.down_admin
 			}
 			catch
 			{
+				Con.Close();
 				Response.Write("<script>alert(\"备份数据库失败,可能是管理员禁用了此功能\\n请联系服务器管理员\")</script>");
 			}
 			}
@@ -133,7 +134,7 @@ namespace gardavo.down_admin
 			{		
 			try
 			{
-				sql="use "+this.Con.Database+";";
+				sql="use master;";
 				sql+=" restore database @dbname from disk=@path";
 				cmd=new SqlCommand(sql,Con);
 				cmd.Parameters.Add(new SqlParameter("@dbname",SqlDbType.Char));
@@ -148,6 +149,7 @@ namespace gardavo.down_admin
 			}
 			catch
 			{
+				Con.Close();
 				Response.Write("<script>alert(\"数据还原失败,可能是服务器管理员禁止了此功能\\n请自行联系管理员\")</script>");
 			}
 			}
