@@ -66,7 +66,11 @@ namespace gardavo.down_admin
 				Con.Open();
 				mycmd=new SqlCommand(sql,Con);
 				dr=mycmd.ExecuteReader();
-				dr.Read();//只读取一行，无需使用While
+				if(!dr.Read())//只读取一行，无需使用While
+				{
+					Con.Close();
+					Response.Redirect("../error.htm");
+				}
 				out_text=(string)dr[0].ToString();
 				Con.Close();
 				if(!IsPostBack)

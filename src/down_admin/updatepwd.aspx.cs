@@ -76,7 +76,7 @@ namespace gardavo.down_admin
 			dr=cmd.ExecuteReader();
 			try
 			{
-				dr.Read();
+				if(!dr.Read()) throw new InvalidOperationException();
 			}
 			catch
 			{
