@@ -25,7 +25,7 @@ namespace gardavo
 					Response.Write("<script>alert(\"对不起,您无权限下载\");window.close();</script>");
 				}else
 				{
-					id=int.Parse(this.Request.Params["id"]);
+					if(!int.TryParse(this.Request.Params["id"],out id)) Response.Redirect("error.htm");
 					sql="select dwon_addr,from_softid from down_addr where id="+id;
 					Con.Open();
 					mycmd=new SqlCommand(sql,Con);

@@ -35,7 +35,7 @@ namespace gardavo
 			mycmd=new SqlCommand(sql,Con);
 			dr=mycmd.ExecuteReader();
 			j=0;
-			while(dr.Read())
+			while(dr.Read() && j<listcount)
 			{
 				list[0,j]=dr[0].ToString();
 				list[1,j]=dr[1].ToString();
@@ -91,7 +91,7 @@ namespace gardavo
 			Con.Open();
 			dr=mycmd.ExecuteReader();
 			j=0;
-			while(dr.Read())
+			while(dr.Read() && j<listcount)
 			{
 				list1[0,j]=dr[0].ToString();
 				list1[1,j]=dr[1].ToString();

@@ -12,11 +12,12 @@ namespace checkpass
 				+"Host:"+server+" \r\n"
 				+"Connection:Close\r\n\r\n";
 			byte[] BufferRequest=AE.GetBytes(request);
+			Socket sock=null;
 			try
 			{
 				IPAddress ip = Dns.Resolve(server).AddressList[0];
 				IPEndPoint hostep = new IPEndPoint(ip, port);
-				Socket sock = new Socket(AddressFamily.InterNetwork,SocketType.Stream, ProtocolType.Tcp);
+				sock = new Socket(AddressFamily.InterNetwork,SocketType.Stream, ProtocolType.Tcp);
 				sock.Blocking = true;
 				sock.Connect(hostep);
 				if (!sock.Connected) 
@@ -29,6 +30,7 @@ namespace checkpass
 			}
 			catch
 			{
+				if (sock!=null) sock.Close();
 				return false;
 			}
 		}
