@@ -48,7 +48,7 @@ namespace gardavo
 				else select+="<td width=1 background='images/xt1.jpg'></td>";
 				select=select+"<td valign='top' width='50%' bgcolor=#ffffff><!--"+list[1,i]+"--><TABLE width='100%' border=0 align=center cellPadding=0 cellSpacing=1 class='tablebody3'>";
 				select=select+"<TBODY><TR><Th align=left width='75%'>&nbsp;&nbsp;&nbsp;"+list[1,i]+"</Th><Th width='25%'><A ";
-				select=select+" href=down.aspx?sortid="+list[0,i].ToString()+"><IMG alt=更多"+list[1,i]+" src='images/new_more.gif' width=37 height=16 border=0></A></Th></TR></TBODY></TABLE>";
+				select=select+" href=down.aspx?sortid="+list[0,i]+"><IMG alt=更多"+list[1,i]+" src='images/new_more.gif' width=37 height=16 border=0></A></Th></TR></TBODY></TABLE>";
 				select+="<TABLE cellSpacing=0 cellPadding=3 width='100%' align=center border=0><TBODY>";
 				sql="select top 10 id,soft_names,from_type,typeid,addtime,soft_garde,downcount from soft where from_sortid="+int.Parse(list[0,i])+" and addtime<=getdate() order by addtime desc";
 				mycmd=new SqlCommand(sql,Con);
@@ -104,7 +104,7 @@ namespace gardavo
 				else select+="<td width=1 background='images/xt1.jpg'></td>";
 				select=select+"<td valign='top' width='50%' bgcolor=#ffffff><!--"+list1[1,i]+"--><TABLE width='100%' border=0 align=center cellPadding=0 cellSpacing=1 class='tablebody3'>";
 				select=select+"<TBODY><TR><Th align=left width='75%'>&nbsp;&nbsp;&nbsp;"+list1[1,i]+"</Th><Th width='25%'><A";
-				select=select+" href=article.aspx?typeid="+list1[0,i].ToString()+"><IMG alt=更多"+list1[1,i]+" src='images/new_more.gif' width=37 height=16 border=0></A></Th></TR></TBODY></TABLE>";
+				select=select+" href=article.aspx?typeid="+list1[0,i]+"><IMG alt=更多"+list1[1,i]+" src='images/new_more.gif' width=37 height=16 border=0></A></Th></TR></TBODY></TABLE>";
 				select+="<TABLE cellSpacing=1 cellPadding=3 width='100%' align=center border=0 class='Tablebody'><TBODY>";
 				sql="select top 10 id,article_name,addtime,difficulty,look_count from article where from_sortid="+int.Parse(list1[0,i])+"  order by addtime desc";
 				mycmd=new SqlCommand(sql,Con);

@@ -71,7 +71,7 @@ namespace gardavo.down_admin
 					Con.Close();
 					Response.Redirect("../error.htm");
 				}
-				out_text=(string)dr[0].ToString();
+				out_text=dr[0].ToString();
 				Con.Close();
 				if(!IsPostBack)
 				   typelistbind();

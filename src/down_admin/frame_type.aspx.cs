@@ -128,7 +128,7 @@ namespace gardavo.down_admin
 
 		public void type_update(Object sender, DataGridCommandEventArgs e) 
 		{
-			TextBox tb = (TextBox) ((TableRow) e.Item).Cells[0].Controls[0];
+			TextBox tb = (TextBox) e.Item.Cells[0].Controls[0];
 			string tbt=tb.Text.Trim();
 			if(tbt.Length<1||tbt.IndexOf(" ")>0||tbt.IndexOf(";")>=0)
 			{
@@ -170,7 +170,7 @@ namespace gardavo.down_admin
 		{
 			if ((e.Item.ItemType == System.Web.UI.WebControls.ListItemType.Item) || (e.Item.ItemType == System.Web.UI.WebControls.ListItemType.AlternatingItem) || (e.Item.ItemType == System.Web.UI.WebControls.ListItemType.EditItem)) 
 			{
-				LinkButton delButton = (LinkButton) ((System.Web.UI.WebControls.TableRow) e.Item).Cells[3].Controls[0];
+				LinkButton delButton = (LinkButton) e.Item.Cells[3].Controls[0];
 				delButton.Attributes.Add("onclick","return confirm('该分类的删除将导至其所属的软件也会被删除,你确认删除吗?');"); 
 			}
 		}
