@@ -109,7 +109,7 @@ Con.Close();
 		{    
 			this.add_type.Click += new System.EventHandler(this.add_type_Click);
 			this.Cv_id.ServerValidate += new System.Web.UI.WebControls.ServerValidateEventHandler(this.Cv_id_ServerValidate);
-			this.typelist.ItemCreated += new System.Web.UI.WebControls.DataGridItemEventHandler(this.sortlist_ItemCreated);
+			this.typelist.ItemCreated += new System.Web.UI.WebControls.DataGridItemEventHandler(this.typelist_ItemCreated);
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}
@@ -190,7 +190,7 @@ Con.Close();
 		}
 		}
 		// createitem in datagrid
-		private void sortlist_ItemCreated(object sender,System.Web.UI.WebControls.DataGridItemEventArgs e)
+		private void typelist_ItemCreated(object sender,System.Web.UI.WebControls.DataGridItemEventArgs e)
 		{
 			
 			if((e.Item.ItemType==ListItemType.Item)||(e.Item.ItemType==ListItemType.AlternatingItem)||(e.Item.ItemType==ListItemType.SelectedItem))

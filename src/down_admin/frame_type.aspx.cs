@@ -90,7 +90,7 @@ namespace gardavo.down_admin
 		{    
 			this.add_type.Click += new System.EventHandler(this.add_type_Click);
 			this.Cv_id.ServerValidate += new System.Web.UI.WebControls.ServerValidateEventHandler(this.Cv_id_ServerValidate);
-			this.typelist.ItemCreated += new System.Web.UI.WebControls.DataGridItemEventHandler(this.sortlist_ItemCreated);
+			this.typelist.ItemCreated += new System.Web.UI.WebControls.DataGridItemEventHandler(this.typelist_ItemCreated);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
@@ -166,7 +166,7 @@ namespace gardavo.down_admin
 			}		
 		}
 
-		private void sortlist_ItemCreated(Object sender, System.Web.UI.WebControls.DataGridItemEventArgs e) 
+		private void typelist_ItemCreated(Object sender, System.Web.UI.WebControls.DataGridItemEventArgs e) 
 		{
 			if ((e.Item.ItemType == System.Web.UI.WebControls.ListItemType.Item) || (e.Item.ItemType == System.Web.UI.WebControls.ListItemType.AlternatingItem) || (e.Item.ItemType == System.Web.UI.WebControls.ListItemType.EditItem)) 
 			{
