@@ -75,15 +75,15 @@ namespace gardavo.down_admin
 
 		private void login_Click(object sender, System.EventArgs e)
 		{
-			string testname,textpwd,check;//check为错误信息，依情况打印
+			string textname,textpwd,check;//check为错误信息，依情况打印
 			bool findname=false;
 			int errorcount=0;//定义一个错误次数的变量
 			int max_errorcount=5;//最多错误次数，此数据为一个参考数，用户可根据实际情况自行修改
-			testname=name.Text;//记录文本框内容
+			textname=name.Text;//记录文本框内容
 			textpwd=pwd.Text;//记录文本框内容
 				sql="select errorcount from userdata where admin_name=@admin_name";
 				cmd=new SqlCommand(sql,Con);
-				cmd.Parameters.Add(new SqlParameter("@admin_name",testname));
+				cmd.Parameters.Add(new SqlParameter("@admin_name",textname));
 				Con.Open();
 				dr=cmd.ExecuteReader();
 				if(dr.Read())
@@ -97,7 +97,7 @@ namespace gardavo.down_admin
 				{
 					//登陆失败，并记录用户状况在日志文件中，提醒管理员注意
 					StreamWriter file=new StreamWriter(Server.MapPath(log),true,System.Text.Encoding.Default);
-					file.WriteLine("ip:"+isadmin.getip()+"在时间:"+DateTime.Now.ToString()+"使用非法用户名:"+testname+"登陆失败");
+					file.WriteLine("ip:"+isadmin.getip()+"在时间:"+DateTime.Now.ToString()+"使用非法用户名:"+textname+"登陆失败");
 					file.Close();
 				}
 				Con.Close();
@@ -113,7 +113,7 @@ namespace gardavo.down_admin
 					//判断用户名密码是否正确
 					sql="select admin_name from userdata where admin_name=@admin_name and admin_pwd=@admin_pwd";
 					cmd=new SqlCommand(sql,Con);
-					cmd.Parameters.Add(new SqlParameter("@admin_name",testname));
+					cmd.Parameters.Add(new SqlParameter("@admin_name",textname));
 					cmd.Parameters.Add(new SqlParameter("@admin_pwd",textpwd));
 					Con.Open();
 					dr=cmd.ExecuteReader();
@@ -124,7 +124,7 @@ namespace gardavo.down_admin
 						Con.Close();
 						sql="update userdata set errorcount=0 where admin_name=@admin_name";// 成功登陆,销零
 						cmd=new SqlCommand(sql,Con);
-						cmd.Parameters.Add(new SqlParameter("@admin_name",testname));
+						cmd.Parameters.Add(new SqlParameter("@admin_name",textname));
 						Con.Open();
 						cmd.ExecuteNonQuery();
 						Con.Close();
@@ -132,7 +132,7 @@ namespace gardavo.down_admin
 						leftshow.Visible=true;
 						showlogin.Visible=false;//显示管理面板隐藏登陆面板
 						StreamWriter file=new StreamWriter(Server.MapPath(log),true,System.Text.Encoding.Default);
-						file.WriteLine("ip:"+isadmin.getip()+"在时间:"+DateTime.Now.ToString()+"使用合法用户名:"+testname+"登陆成功");
+						file.WriteLine("ip:"+isadmin.getip()+"在时间:"+DateTime.Now.ToString()+"使用合法用户名:"+textname+"登陆成功");
 						file.Close();
 					}
 					else
@@ -142,7 +142,7 @@ namespace gardavo.down_admin
 						{
 							sql="update userdata set errorcount=errorcount+1 where admin_name=@admin_name";
 							cmd=new SqlCommand(sql,Con);
-							cmd.Parameters.Add(new SqlParameter("@admin_name",testname));
+							cmd.Parameters.Add(new SqlParameter("@admin_name",textname));
 							Con.Open();
 							cmd.ExecuteNonQuery();//这一条命令是记录密码错误次数，当错误次数答到最高次数后将禁用该账号
 							Con.Close();
@@ -150,7 +150,7 @@ namespace gardavo.down_admin
 							check="<script language=javascript> alert(\"密码错误,你还有"+count+"次机会\")</script>";
 							this.Page.RegisterStartupScript("Setfirstfocus", check); //注册脚本
 							StreamWriter file=new StreamWriter(Server.MapPath(log),true,System.Text.Encoding.Default);
-							file.WriteLine("ip:"+isadmin.getip()+"在时间:"+DateTime.Now.ToString()+"使用合法用户名:"+testname+"和错误密码"+"登陆失败");
+							file.WriteLine("ip:"+isadmin.getip()+"在时间:"+DateTime.Now.ToString()+"使用合法用户名:"+textname+"和错误密码"+"登陆失败");
 							file.Close();
 						}
 					}
