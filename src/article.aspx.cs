@@ -144,16 +144,16 @@ namespace gardavo
 						hlabel.Text = "<font color=\"#FF0000\">第" + hlabel.Text + "页</font>";
 					} 
 				} 
-				object j1=pager.Controls[0];
-				if(j1 is LinkButton)
+				object first=pager.Controls[0];
+				if(first is LinkButton)
 				{
-					LinkButton hbutton=(LinkButton)j1;
+					LinkButton hbutton=(LinkButton)first;
 					hbutton.Text="首页";
 				}
-				object j2=pager.Controls[pager.Controls.Count-2];
-				if(j2 is LinkButton)
+				object last=pager.Controls[pager.Controls.Count-2];
+				if(last is LinkButton)
 				{
-					LinkButton hbutton=(LinkButton)j2;
+					LinkButton hbutton=(LinkButton)last;
 					hbutton.Text="尾页";
 				}
 			} 
