@@ -61,7 +61,7 @@ namespace gardavo.down_admin
 			string oldpassword=oldpwd.Text;
 			string newpassword=pwd1.Text;
 			int id;
-			string temp,temp2;
+			string admin_pwd,script;
 			int count=0;
 			const int maxcount=5;
 			bool readok=true;
@@ -88,14 +88,14 @@ namespace gardavo.down_admin
 			{
 				id=(int)dr[0];
 				count=(int)dr[1];
-				temp=dr[2].ToString();
+				admin_pwd=dr[2].ToString();
 			
 				Con.Close();
 				if(count>=maxcount)
 				{
 					Response.Write("<script>alert(\"发生错误,密码修改失败\")</script>");
 				}
-				else if(temp!=oldpassword)
+				else if(admin_pwd!=oldpassword)
 				{
 					sql="update userdata set errorcount=errorcount+1 where id="+id;
 					cmd=new SqlCommand(sql,this.Con);
@@ -113,15 +113,15 @@ namespace gardavo.down_admin
 					Con.Open();
 					cmd.ExecuteNonQuery();
 					Con.Close();
-					temp2=@"<script language=javascript> alert(""密码修改成功,请用新密码登陆"");window.location.href='default.aspx';</script>";
-					Page.RegisterStartupScript("Setfirstfocus",temp2);
+					script=@"<script language=javascript> alert(""密码修改成功,请用新密码登陆"");window.location.href='default.aspx';</script>";
+					Page.RegisterStartupScript("Setfirstfocus",script);
 				}
 			}
 			Session["username"]=null;
 			Session["ispass"]=null;
 			
-			temp2=@"<script language=javascript>window.location.href='default.aspx';</script>";
-			Page.RegisterStartupScript("Setfirstfocus",temp2);	
+			script=@"<script language=javascript>window.location.href='default.aspx';</script>";
+			Page.RegisterStartupScript("Setfirstfocus",script);	
 		}
 	}
 	#endregion
